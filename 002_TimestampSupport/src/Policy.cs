@@ -2,7 +2,6 @@ using System.Net.Http;
 using System.Security;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
-using CredentialManagement;
 using TimestampSupport.Operations.Cert;
 using TimestampSupport.WebApi;
 
