@@ -62,12 +62,8 @@ namespace TimestampSupport.PscanServ
         /// </summary>
         public static bool IsPscanServInstalled()
         {
-            using (var key = Registry.LocalMachine.OpenSubKey(RegistryKeyPath))
-            {
-                return key != null
-                    && !string.IsNullOrEmpty(ProductVersion)
-                    && Directory.Exists(InstallDir);
-            }
+            // Without the key both values are empty, so the key's existence needs no check of its own.
+            return !string.IsNullOrEmpty(ProductVersion) && Directory.Exists(InstallDir);
         }
 
         /// <summary>
