@@ -65,7 +65,7 @@ namespace GetKeyDotNet
 			}
 
 			string sSid = Marshal.PtrToStringAuto(pSid);
-			System.Runtime.InteropServices.Marshal.FreeCoTaskMem(pSid);
+			System.Runtime.InteropServices.Marshal.FreeHGlobal(pSid);
 			System.Runtime.InteropServices.Marshal.FreeHGlobal(pSidData);
 			return sSid;
 		}

@@ -57,6 +57,10 @@ namespace TimestampSupport.Tests
             // SyncTS64.dll carries 1.0.2, older than the 2.0.1 that PDFTimestampTypeA.exe needs.
             File.Copy(Path.Combine(_host.InstallDir, "SyncTS64.dll"), Path.Combine(_host.InstallDir, "PDFTimestampTypeA.exe"), true);
             Assert.False(new DiagnosticInspector(_host.InstallDir).Inspect().ModuleInstalled);
+
+            // A file with no version resource counts as not installed.
+            File.WriteAllText(Path.Combine(_host.InstallDir, "PDFTimestampTypeA.exe"), "no version");
+            Assert.False(new DiagnosticInspector(_host.InstallDir).Inspect().ModuleInstalled);
         }
 
         [Fact]

@@ -51,18 +51,41 @@ namespace TimestampSupport.Tests
         {
             var basicAuthFile = Path.Combine(Installation.ProgramDataDir, "TimestampBasicAuth.txt");
             var settings = TimestampServerSettings.LoadConfigForBasic(_host.ConfigPath);
+            // A plain password that looks like the masked form.
+            settings.Password = "scm1／pass";
             try
             {
                 Assert.Equal(App.ExitCode.OK, TimestampServerSettings.SaveConfig(settings, _host.ConfigPath, false));
 
                 Assert.Equal("id=tsa-user", File.ReadAllText(basicAuthFile));
                 Assert.Equal(basicAuthFile, ControlValue("velbebexLicense"));
-                Assert.Equal("tsa-password", ControlValue("velbebexPassword"));
+                Assert.Equal("scm1／pass", ControlValue("velbebexPassword"));
                 Assert.True(new DiagnosticInspector(_host.InstallDir).Inspect().ConnectionConfigured);
+                var loaded = TimestampServerSettings.LoadConfigForBasic(_host.ConfigPath);
+                Assert.True(loaded.IsBasicAuthFile);
+                Assert.True(loaded.IsSame(settings));
             }
             finally
             {
                 TimestampServerSettings.RemoveBasicAuthFilePath();
+            }
+        }
+
+        [Fact]
+        public void SaveConfig_FileBackedFormat_WritesNothingWhenTheBasicAuthFileCannotBeWritten()
+        {
+            var basicAuthFile = Path.Combine(Installation.ProgramDataDir, "TimestampBasicAuth.txt");
+            var settings = TimestampServerSettings.LoadConfigForBasic(_host.ConfigPath);
+            var before = File.ReadAllText(_host.ConfigPath);
+            Directory.CreateDirectory(basicAuthFile);
+            try
+            {
+                Assert.Equal(App.ExitCode.E_SetBasicAuth, TimestampServerSettings.SaveConfig(settings, _host.ConfigPath, false));
+                Assert.Equal(before, File.ReadAllText(_host.ConfigPath));
+            }
+            finally
+            {
+                Directory.Delete(basicAuthFile);
             }
         }
 

@@ -493,8 +493,7 @@ namespace TimestampSupport.Diagnostic
                 string basicAuthFilePath = Path.Combine(Installation.ProgramDataDir, "TimestampBasicAuth.txt");
 
                 // The license must equal the path exactly, case and slashes included, here; the
-                // loader compares case-insensitively with / turned into \, so the two can
-                // disagree.
+                // loader compares case-insensitively with / and \ alike, so the two can disagree.
                 if (license == basicAuthFilePath && File.Exists(basicAuthFilePath))
                 {
                     // In file-backed form the password is only checked for being non-empty;
@@ -545,8 +544,8 @@ namespace TimestampSupport.Diagnostic
 
             // ファイルのバージョンを取得する。
             FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(path);
-            // With no version info the file counts as not installed, even though it exists.
-            if (versionInfo == null)
+            // With no file version the file counts as not installed, even though it exists.
+            if (versionInfo == null || versionInfo.FileVersion == null)
             {
                 SetPatchState(Path.GetFileName(path), string.Empty, PatchState.Info);
                 return false;

@@ -233,7 +233,7 @@ namespace TimestampSupport.PscanServ
             var license = PscanServXml.GetControlValue(tsaSettings, "velbebexLicense", string.Empty);
             // Comparison ignores case and treats / and \ alike, so a path written either way is
             // recognised as the auth file.
-            if (license.ToLower().Replace('/', '\\') == BasicAuthFilePath.ToLower())
+            if (license.ToLower().Replace('/', '\\') == BasicAuthFilePath.ToLower().Replace('/', '\\'))
             {
                 config.License = LoadBasicAuthFile(license);
                 config.IsBasicAuthFile = true;
@@ -251,9 +251,10 @@ namespace TimestampSupport.PscanServ
             if (!String.IsNullOrEmpty(config.License))
             {
                 var password = PscanServXml.GetControlValue(tsaSettings, "velbebexPassword", string.Empty);
-                // The XML holds the masked form; it is decoded here so the password in memory is
-                // plain, and SaveConfig encodes it again in compatible format.
-                config.Password = SecretMask.Decode(password);
+                // In compatible format the XML holds the masked form; it is decoded here so the
+                // password in memory is plain, and SaveConfig encodes it again. The file-backed form
+                // stores it plain.
+                config.Password = config.IsBasicAuthFile ? password : SecretMask.Decode(password);
 
                 config.Url = PscanServXml.GetControlValue(tsaSettings, "URL", string.Empty);
             }
@@ -360,9 +361,12 @@ namespace TimestampSupport.PscanServ
                 }
                 else
                 {
-                    // The return value is not checked; if writing the file fails, the XML still
-                    // points at the file path.
-                    SaveBasicAuthFile(config.License);
+                    // If writing the file fails, nothing is saved, so the XML never points at a
+                    // missing file.
+                    if (!SaveBasicAuthFile(config.License))
+                    {
+                        return App.ExitCode.E_SetBasicAuth;
+                    }
                     PscanServXml.SetControlValue(tsaSettings, "velbebexLicense", BasicAuthFilePath);
                     // In file-backed form the password is written unmasked, unlike the compatible
                     // branch.
