@@ -303,9 +303,8 @@ namespace TimestampSupport
                     // they stay in order.
                     using (var sw = new StreamWriter(_outputFilePath, true, Encoding.GetEncoding("shift-jis")))
                     {
-                        while (_logBuffer.Count > 0)
+                        foreach (LogBuffer item in _logBuffer)
                         {
-                            LogBuffer item = _logBuffer.Dequeue();
                             // Queued records are filtered against the level in force at flush
                             // time, not at enqueue time, so Debug lines logged before Setup appear
                             // only when -debug is given.
@@ -318,11 +317,12 @@ namespace TimestampSupport
                         if (_logLevel <= level)
                             sw.WriteLine(message);
                     }
+                    _logBuffer.Clear();
                 }
                 catch
                 {
-                    // After a write failure the current record is requeued, but records already
-                    // dequeued in this pass are lost.
+                    // After a write failure the queued records stay queued and the current record
+                    // joins them, to be written with the next successful call.
                     _logBuffer.Enqueue(new LogBuffer(level, message));
                 }
             }

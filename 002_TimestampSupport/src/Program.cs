@@ -61,7 +61,7 @@ namespace TimestampSupport
                         // This check runs before the duplicate-start check, so a second instance
                         // on a 32-bit OS reports E_Environment.
                         OutputError(isEmbedded, "32bitOSはサポートツールの実行対象外です。");
-                        return App.ExitCode.E_Environment;
+                        return sc = App.ExitCode.E_Environment;
                     }
 
                     // すでに多重起動している
@@ -70,7 +70,7 @@ namespace TimestampSupport
                         OutputError(isEmbedded, "ツールの多重起動はできません。");
                         // Returning inside the using releases the mutex; the finally block still
                         // logs "Exit".
-                        return App.ExitCode.E_Mutex;
+                        return sc = App.ExitCode.E_Mutex;
                     }
 
                     if (isEmbedded)
@@ -90,9 +90,9 @@ namespace TimestampSupport
             {
                 // LogファイルにパスをつけていたらLogは出力できていないかも
                 Logger.Error("予期せぬエラーが発生しました。", e);
-                // Returning here skips the rename, so a fatal run leaves its timestamped log file
-                // in place.
-                return App.ExitCode.E_Fatal;
+                // E_Fatal in sc makes the finally block skip the rename, so a fatal run leaves its
+                // timestamped log file in place.
+                return sc = App.ExitCode.E_Fatal;
             }
             finally
             {

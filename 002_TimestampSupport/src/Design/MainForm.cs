@@ -241,6 +241,7 @@ namespace TimestampSupport.Design
 		private DiagnosticResult _diagnosticResult;
 		private DiagnosticStatus _diagnosticStatus;
 		private bool _hoverAction;
+		private Font _boldFont;
 
 		/// <summary>
 		/// 必要な、デザイナー変数です。
@@ -309,7 +310,9 @@ namespace TimestampSupport.Design
 					? Cursors.Hand
 					: Cursors.Default;
 
+			var oldImage = picAction.Image;
 			SetActionImage(GetActionImageType());
+			oldImage?.Dispose();
 			picAction.Refresh();
 		}
 
@@ -363,7 +366,7 @@ namespace TimestampSupport.Design
 
 		private bool CanRunDiagnostic()
 		{
-			return !IsBusy() && !DiagnosticCompleted();
+			return !IsBusy() && (!DiagnosticCompleted() || _diagnosticStatus == DiagnosticStatus.Failed);
 		}
 
 		/// <summary>
@@ -630,7 +633,7 @@ namespace TimestampSupport.Design
 			rtxConsole.SelectionStart = rtxConsole.Text.Length;
 			rtxConsole.SelectionLength = 0;
 			rtxConsole.SelectionColor = color;
-			rtxConsole.SelectionFont = bold ? new Font(rtxConsole.Font, FontStyle.Bold) : rtxConsole.Font;
+			rtxConsole.SelectionFont = bold ? (_boldFont ?? (_boldFont = new Font(rtxConsole.Font, FontStyle.Bold))) : rtxConsole.Font;
 			rtxConsole.AppendText(message);
 		}
 
@@ -671,6 +674,7 @@ namespace TimestampSupport.Design
 			if (disposing && (components != null))
 			{
 				components.Dispose();
+				_boldFont?.Dispose();
 			}
 			base.Dispose(disposing);
 		}
@@ -982,11 +986,13 @@ namespace TimestampSupport.Design
 
 		private async Task ApplyUpdatesAsync()
 		{
-			var updatePolicyDialog = new UpdatePolicyDialog();
-			if (updatePolicyDialog.ShowDialog(this) != DialogResult.OK)
+			using (var updatePolicyDialog = new UpdatePolicyDialog())
 			{
-				RefreshView();
-				return;
+				if (updatePolicyDialog.ShowDialog(this) != DialogResult.OK)
+				{
+					RefreshView();
+					return;
+				}
 			}
 
 			ClearMessage();
@@ -1425,38 +1431,40 @@ namespace TimestampSupport.Design
 			string filePath = Path.Combine(directory, "VC_redist.x64.exe");
 			try
 			{
-				Process p = Process.Start(new ProcessStartInfo()
+				using (Process p = Process.Start(new ProcessStartInfo()
 				{
 					FileName = filePath,
 					Arguments = "/install /quiet /norestart",
 					Verb = "runas",
 					UseShellExecute = true
-				});
-				p.WaitForExit();
-
-				switch (p.ExitCode)
+				}))
 				{
-					case 0: // インストール成功
-						Logger.Info("Visual C++ 2015-2019 Runtime (x64)のインストールを実施しました。");
-						break;
-					// 3010 means installed but a restart is needed; the remaining steps are
-					// abandoned and Succeeded stays true so the form reports an interruption
-					// rather than a failure.
-					case 3010: // インストール成功、要再起動
-						Logger.Info("Visual C++ 2015-2019 Runtime (x64)のインストールを実施しました。(要再起動)");
-						needRestart = true;
-						return false;
-					// 1638 means a version is already present and counts the same as a fresh
-					// install.
-					case 1638: // すでにインストールされている
-						Logger.Info("Visual C++ 2015-2019 Runtime (x64)はインストール済みです。");
-						break;
-					// Any other exit code, including a refused elevation prompt that surfaces as
-					// an exception below, fails the whole update.
-					default:
-						Logger.Info("Visual C++ 2015-2019 Runtime (x64)のインストールに失敗しました。");
-						succeeded = false;
-						return false;
+					p.WaitForExit();
+
+					switch (p.ExitCode)
+					{
+						case 0: // インストール成功
+							Logger.Info("Visual C++ 2015-2019 Runtime (x64)のインストールを実施しました。");
+							break;
+						// 3010 means installed but a restart is needed; the remaining steps are
+						// abandoned and Succeeded stays true so the form reports an interruption
+						// rather than a failure.
+						case 3010: // インストール成功、要再起動
+							Logger.Info("Visual C++ 2015-2019 Runtime (x64)のインストールを実施しました。(要再起動)");
+							needRestart = true;
+							return false;
+						// 1638 means a version is already present and counts the same as a fresh
+						// install.
+						case 1638: // すでにインストールされている
+							Logger.Info("Visual C++ 2015-2019 Runtime (x64)はインストール済みです。");
+							break;
+						// Any other exit code, including a refused elevation prompt that surfaces as
+						// an exception below, fails the whole update.
+						default:
+							Logger.Info("Visual C++ 2015-2019 Runtime (x64)のインストールに失敗しました。");
+							succeeded = false;
+							return false;
+					}
 				}
 			}
 			catch (Exception ex)

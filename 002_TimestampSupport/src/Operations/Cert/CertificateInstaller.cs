@@ -232,43 +232,44 @@ namespace TimestampSupport.Operations.Cert
                         sb.Append("\"" + installTarget.FilePath + "\"");
                         // UseShellExecute is false, so the runas verb has no effect and certutil
                         // runs with this process's rights.
-                        Process p = Process.Start(new ProcessStartInfo
+                        using (Process p = Process.Start(new ProcessStartInfo
                         {
                             FileName = "certutil",
                             Arguments = sb.ToString(),
                             Verb = "runas",
                             CreateNoWindow = true,
                             UseShellExecute = false
-                        });
-
-                        // The embedded run kills certutil after 10,000 ms, so a hung install
-                        // cannot block the host.
-                        if (_isEmbedded)
+                        }))
                         {
-                            // 埋め込み実行時は 10 秒でタイムアウトする
-                            if (!p.WaitForExit(10000))
+                            // The embedded run kills certutil after 10,000 ms, so a hung install
+                            // cannot block the host.
+                            if (_isEmbedded)
                             {
-                                p.Kill();
-                                throw new TimeoutException($"{apiName}証明書 {GetDisplayName(installTarget.Certificate)}のインストールがタイムアウトしました。Location:{installTarget.StoreLocation}, Name:{installTarget.StoreName}");
+                                // 埋め込み実行時は 10 秒でタイムアウトする
+                                if (!p.WaitForExit(10000))
+                                {
+                                    p.Kill();
+                                    throw new TimeoutException($"{apiName}証明書 {GetDisplayName(installTarget.Certificate)}のインストールがタイムアウトしました。Location:{installTarget.StoreLocation}, Name:{installTarget.StoreName}");
+                                }
                             }
-                        }
-                        else
-                        {
-                            p.WaitForExit();
-                        }
+                            else
+                            {
+                                p.WaitForExit();
+                            }
 
-                        // The exit code is printed as lower-case hex so it can be compared as
-                        // text, e.g. 0 becomes "0x0".
-                        string hexaCode = "0x" + p.ExitCode.ToString("X").ToLower();
-                        // This one code is reported as a cancelled install, separately from other
-                        // failures.
-                        if (hexaCode == "0x800704c7")
-                        {
-                            throw new Exception($"{apiName}証明書 {GetDisplayName(installTarget.Certificate)}のインストールをキャンセルしました。({hexaCode})。Location:{installTarget.StoreLocation}, Name:{installTarget.StoreName}");
-                        }
-                        if (hexaCode != "0x0")
-                        {
-                            throw new Exception($"{apiName}証明書 {GetDisplayName(installTarget.Certificate)}のインストール処理に失敗しました({hexaCode})。Location:{installTarget.StoreLocation}, Name:{installTarget.StoreName}");
+                            // The exit code is printed as lower-case hex so it can be compared as
+                            // text, e.g. 0 becomes "0x0".
+                            string hexaCode = "0x" + p.ExitCode.ToString("X").ToLower();
+                            // This one code is reported as a cancelled install, separately from other
+                            // failures.
+                            if (hexaCode == "0x800704c7")
+                            {
+                                throw new Exception($"{apiName}証明書 {GetDisplayName(installTarget.Certificate)}のインストールをキャンセルしました。({hexaCode})。Location:{installTarget.StoreLocation}, Name:{installTarget.StoreName}");
+                            }
+                            if (hexaCode != "0x0")
+                            {
+                                throw new Exception($"{apiName}証明書 {GetDisplayName(installTarget.Certificate)}のインストール処理に失敗しました({hexaCode})。Location:{installTarget.StoreLocation}, Name:{installTarget.StoreName}");
+                            }
                         }
 
                         Logger.Info($"{apiName}証明書 " + GetDisplayName(installTarget.Certificate) + "をインストールしました。");
