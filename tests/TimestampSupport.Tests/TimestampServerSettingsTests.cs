@@ -77,6 +77,7 @@ namespace TimestampSupport.Tests
             var basicAuthFile = Path.Combine(Installation.ProgramDataDir, "TimestampBasicAuth.txt");
             var settings = TimestampServerSettings.LoadConfigForBasic(_host.ConfigPath);
             var before = File.ReadAllText(_host.ConfigPath);
+            TimestampServerSettings.RemoveBasicAuthFilePath();
             Directory.CreateDirectory(basicAuthFile);
             try
             {
