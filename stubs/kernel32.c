@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Windows profile API of kernel32 (GetProfileStringA, WriteProfileStringA,
  * GetPrivateProfileStringA, WritePrivateProfileStringA), which GetKeyDotNet.WindowsProfile
- * calls through DllImport("kernel32"). Built by 001_GetKeyDotNet into libkernel32.so beside
+ * calls through DllImport("kernel32"). Built by GetKeyDotNet into libkernel32.so beside
  * GetKeyDotNet.dll, where Mono finds it.
  *
  * It reads and writes real INI files: the profile is win.ini in the folder named by WINDIR,
