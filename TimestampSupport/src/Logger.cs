@@ -135,7 +135,6 @@ namespace TimestampSupport
         {
             if (string.IsNullOrEmpty(outputDir))
             {
-                Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                 // With no directory given, the log goes to a fixed subfolder under the
                 // installation's program data directory.
                 outputDir = Path.Combine(Installation.ProgramDataDir, "Standalone/TimestampSupport/Log");
@@ -172,7 +171,7 @@ namespace TimestampSupport
             }
             else
             {
-                Output(Level.Error, $"{message}\n{ex.ToString()}");
+                Output(Level.Error, $"{message}\n{ex}");
             }
         }
 
@@ -184,7 +183,7 @@ namespace TimestampSupport
             }
             else
             {
-                Output(Level.Warn, $"{message}\n{ex.ToString()}");
+                Output(Level.Warn, $"{message}\n{ex}");
             }
         }
 
@@ -201,7 +200,7 @@ namespace TimestampSupport
             }
             else
             {
-                Output(Level.Debug, $"{message}\n{ex.ToString()}");
+                Output(Level.Debug, $"{message}\n{ex}");
             }
         }
 
@@ -240,14 +239,14 @@ namespace TimestampSupport
             var dt = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss.fff");
             // A message with several lines becomes several records that share one timestamp and
             // level, so every line keeps the CSV-like prefix.
-            var splited = message.Replace("\r\n", "\n")
-                                 .Split(new[] { '\n' });
+            var lines = message.Replace("\r\n", "\n")
+                               .Split(new[] { '\n' });
             var sb = new StringBuilder();
-            foreach (var line in splited)
+            foreach (var line in lines)
             {
                 // ログフォーマット：
                 // 2020/09/01 09:23:36.420,Error,There was an error connecting to the database.
-                sb.AppendLine($"{dt},{level.ToString()},{line}");
+                sb.AppendLine($"{dt},{level},{line}");
             }
 
             // Trim removes the trailing newline from the last AppendLine, because the writer adds
