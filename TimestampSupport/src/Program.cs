@@ -16,7 +16,7 @@ namespace TimestampSupport
         /// プロセス間排他のためのMutex名
         /// </summary>
         /// <seealso cref="MutexManager"/>
-        private static readonly string MUTEX_NAME = $@"Global\TimestampSupport.Core";
+        private static readonly string MUTEX_NAME = @"Global\TimestampSupport.Core";
 
         /// <summary>
         /// 本プログラムの開始処理
@@ -30,19 +30,19 @@ namespace TimestampSupport
             int sc = App.ExitCode.OK;
             // Set before anything can throw, so the finally block always has a value to log, even
             // if it is empty.
-            string ts = string.Empty;
+            string assemblyName = string.Empty;
             bool isEmbedded = false;
 
             try
             {
                 // アセンブリ名（メタデータ）を取得
-                ts = Assembly.GetExecutingAssembly().GetName().Name;
+                assemblyName = Assembly.GetExecutingAssembly().GetName().Name;
 
                 // 二重起動排他
-                using (var amm = new MutexManager(MUTEX_NAME))
+                using (var mutexManager = new MutexManager(MUTEX_NAME))
                 {
                     // 排他開始
-                    Logger.Info($@"Start {ts}");
+                    Logger.Info($@"Start {assemblyName}");
 
                     // コマンド引数をパースする
                     var cliOptions = new App.CliOptions(args);
@@ -65,7 +65,7 @@ namespace TimestampSupport
                     }
 
                     // すでに多重起動している
-                    if (amm.HasHandle == false)
+                    if (mutexManager.HasHandle == false)
                     {
                         OutputError(isEmbedded, "ツールの多重起動はできません。");
                         // Returning inside the using releases the mutex; the finally block still
@@ -96,7 +96,7 @@ namespace TimestampSupport
             }
             finally
             {
-                Logger.Info($@"Exit {ts}");
+                Logger.Info($@"Exit {assemblyName}");
 
                 // ネットワークドライブ環境でStandaloneの起動を失敗させないために、
                 // AllUsers配下にあるログの出力は一時ファイルに書き込みし、処理終了後
@@ -121,13 +121,13 @@ namespace TimestampSupport
         {
             int retval = App.ExitCode.OK;
 
-            var ts_cert = new App();
+            var app = new App();
 
             var actionDescription = App.InstallVelbebexCertificateDescription;
             Logger.Info($@"{actionDescription} ... 開始");
             // Both OK and I_ActionSkipped count as success and are logged differently; any other
             // code is reported as a failure together with its number.
-            retval = ts_cert.InstallVelbebexCertificate(isEmbedded: true);
+            retval = app.InstallVelbebexCertificate(isEmbedded: true);
             if (retval != App.ExitCode.OK && retval != App.ExitCode.I_ActionSkipped)
             {
                 Logger.Info($@"{actionDescription} ... 失敗({retval})");
