@@ -102,7 +102,7 @@ namespace TimestampSupport.Operations.Cert
             {
                 foreach (var kv in _installTargets)
                 {
-                    string apiName = kv.Key;
+                    string certificateLabel = kv.Key;
                     var installTarget = kv.Value;
 
                     //---------------------------------
@@ -146,12 +146,12 @@ namespace TimestampSupport.Operations.Cert
                     // The certificate counts as installed only with exactly one copy in the
                     // intended store under both LocalMachine and CurrentUser; these counts ignore
                     // the target's own StoreLocation.
-                    int foundSecurityCA3RootCAInLocalMachine = installedTargets.Count(target => target.StoreName == installTarget.StoreName && target.StoreLocation == StoreLocation.LocalMachine);
-                    int foundSecurityCA3RootCAInCurrentUser = installedTargets.Count(target => target.StoreName == installTarget.StoreName && target.StoreLocation == StoreLocation.CurrentUser);
+                    int installedCountInLocalMachine = installedTargets.Count(target => target.StoreName == installTarget.StoreName && target.StoreLocation == StoreLocation.LocalMachine);
+                    int installedCountInCurrentUser = installedTargets.Count(target => target.StoreName == installTarget.StoreName && target.StoreLocation == StoreLocation.CurrentUser);
 
-                    if (foundSecurityCA3RootCAInLocalMachine == 1 && foundSecurityCA3RootCAInCurrentUser == 1)
+                    if (installedCountInLocalMachine == 1 && installedCountInCurrentUser == 1)
                     {
-                        Logger.Info($"{apiName}証明書 " + GetDisplayName(installTarget.Certificate) + "はインストール済です。");
+                        Logger.Info($"{certificateLabel}証明書 " + GetDisplayName(installTarget.Certificate) + "はインストール済です。");
                         Logger.Info($"  --> {installTarget.StoreLocation}:{installTarget.StoreName}");
                         // Copies in the intended store are kept and everything else that was found
                         // is treated as misplaced or duplicate.
@@ -164,7 +164,7 @@ namespace TimestampSupport.Operations.Cert
                     if (0 < installedTargets.Count)
                     {
                         isUpToDate = false;
-                        Logger.Info("誤った場所もしくは重複登録している" + apiName + "証明書 " + GetDisplayName(installTarget.Certificate) + "をアンインストールします。");
+                        Logger.Info("誤った場所もしくは重複登録している" + certificateLabel + "証明書 " + GetDisplayName(installTarget.Certificate) + "をアンインストールします。");
 
                         foreach (var misplacedTarget in installedTargets)
                         {
@@ -249,7 +249,7 @@ namespace TimestampSupport.Operations.Cert
                                 if (!p.WaitForExit(10000))
                                 {
                                     p.Kill();
-                                    throw new TimeoutException($"{apiName}証明書 {GetDisplayName(installTarget.Certificate)}のインストールがタイムアウトしました。Location:{installTarget.StoreLocation}, Name:{installTarget.StoreName}");
+                                    throw new TimeoutException($"{certificateLabel}証明書 {GetDisplayName(installTarget.Certificate)}のインストールがタイムアウトしました。Location:{installTarget.StoreLocation}, Name:{installTarget.StoreName}");
                                 }
                             }
                             else
@@ -264,15 +264,15 @@ namespace TimestampSupport.Operations.Cert
                             // failures.
                             if (hexaCode == "0x800704c7")
                             {
-                                throw new Exception($"{apiName}証明書 {GetDisplayName(installTarget.Certificate)}のインストールをキャンセルしました。({hexaCode})。Location:{installTarget.StoreLocation}, Name:{installTarget.StoreName}");
+                                throw new Exception($"{certificateLabel}証明書 {GetDisplayName(installTarget.Certificate)}のインストールをキャンセルしました。({hexaCode})。Location:{installTarget.StoreLocation}, Name:{installTarget.StoreName}");
                             }
                             if (hexaCode != "0x0")
                             {
-                                throw new Exception($"{apiName}証明書 {GetDisplayName(installTarget.Certificate)}のインストール処理に失敗しました({hexaCode})。Location:{installTarget.StoreLocation}, Name:{installTarget.StoreName}");
+                                throw new Exception($"{certificateLabel}証明書 {GetDisplayName(installTarget.Certificate)}のインストール処理に失敗しました({hexaCode})。Location:{installTarget.StoreLocation}, Name:{installTarget.StoreName}");
                             }
                         }
 
-                        Logger.Info($"{apiName}証明書 " + GetDisplayName(installTarget.Certificate) + "をインストールしました。");
+                        Logger.Info($"{certificateLabel}証明書 " + GetDisplayName(installTarget.Certificate) + "をインストールしました。");
                         Logger.Info($"  --> {installTarget.StoreLocation}:{installTarget.StoreName}");
                     }
                 }
@@ -382,17 +382,17 @@ namespace TimestampSupport.Operations.Cert
                 //--------------------------------
                 // docrsarootca2023.cer を抽出
                 //--------------------------------
-                string extractFile1 = Path.Combine(ExtractDir, "docrsarootca2023.cer");
+                string rootCA2023File = Path.Combine(ExtractDir, "docrsarootca2023.cer");
                 // The extracted files are what certutil installs; the loaded certificates supply
                 // the thumbprints for the store search.
-                FileUtil.ExtractFile(Properties.Resources.docrsarootca2023, extractFile1);
+                FileUtil.ExtractFile(Properties.Resources.docrsarootca2023, rootCA2023File);
 
-                X509Certificate2 cert = new X509Certificate2(extractFile1);
+                X509Certificate2 cert = new X509Certificate2(rootCA2023File);
                 // Keys are display labels used in log messages; adding the same label twice would
                 // throw.
                 _installTargets.Add("ルートCA", new CertificateInstallTarget
                 {
-                    FilePath = extractFile1,
+                    FilePath = rootCA2023File,
                     Certificate = cert,
                     StoreLocation = StoreLocation.LocalMachine,
                     StoreName = StoreName.Root
@@ -401,13 +401,13 @@ namespace TimestampSupport.Operations.Cert
                 //--------------------------------
                 // SCRoot3ca.cer を抽出
                 //--------------------------------
-                string extractFile2 = Path.Combine(ExtractDir, "SCRoot3ca.cer");
-                FileUtil.ExtractFile(Properties.Resources.SCRoot3ca, extractFile2);
+                string rootCA3File = Path.Combine(ExtractDir, "SCRoot3ca.cer");
+                FileUtil.ExtractFile(Properties.Resources.SCRoot3ca, rootCA3File);
 
-                cert = new X509Certificate2(extractFile2);
+                cert = new X509Certificate2(rootCA3File);
                 _installTargets.Add("ルートCA(CA3)", new CertificateInstallTarget
                 {
-                    FilePath = extractFile2,
+                    FilePath = rootCA3File,
                     Certificate = cert,
                     StoreLocation = StoreLocation.LocalMachine,
                     StoreName = StoreName.Root
@@ -416,13 +416,13 @@ namespace TimestampSupport.Operations.Cert
                 //--------------------------------
                 // aatltsrsaca2024.cer を抽出
                 //--------------------------------
-                string extractFile3 = Path.Combine(ExtractDir, "aatltsrsaca2024.cer");
-                FileUtil.ExtractFile(Properties.Resources.aatltsrsaca2024, extractFile3);
+                string intermediateCA2024File = Path.Combine(ExtractDir, "aatltsrsaca2024.cer");
+                FileUtil.ExtractFile(Properties.Resources.aatltsrsaca2024, intermediateCA2024File);
 
-                cert = new X509Certificate2(extractFile3);
+                cert = new X509Certificate2(intermediateCA2024File);
                 _installTargets.Add("中間CA", new CertificateInstallTarget
                 {
-                    FilePath = extractFile3,
+                    FilePath = intermediateCA2024File,
                     Certificate = cert,
                     StoreLocation = StoreLocation.LocalMachine,
                     StoreName = StoreName.CertificateAuthority
@@ -431,13 +431,13 @@ namespace TimestampSupport.Operations.Cert
                 //--------------------------------
                 // ca3-der.cer を抽出
                 //--------------------------------
-                string extractFile4 = Path.Combine(ExtractDir, "ca3-der.cer");
-                FileUtil.ExtractFile(Properties.Resources.ca3der, extractFile4);
+                string intermediateCA3File = Path.Combine(ExtractDir, "ca3-der.cer");
+                FileUtil.ExtractFile(Properties.Resources.ca3der, intermediateCA3File);
 
-                cert = new X509Certificate2(extractFile4);
+                cert = new X509Certificate2(intermediateCA3File);
                 _installTargets.Add("中間CA(CA3)", new CertificateInstallTarget
                 {
-                    FilePath = extractFile4,
+                    FilePath = intermediateCA3File,
                     Certificate = cert,
                     StoreLocation = StoreLocation.LocalMachine,
                     StoreName = StoreName.CertificateAuthority
