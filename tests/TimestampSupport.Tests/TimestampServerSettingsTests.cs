@@ -67,7 +67,7 @@ namespace TimestampSupport.Tests
             }
             finally
             {
-                TimestampServerSettings.RemoveBasicAuthFilePath();
+                TimestampServerSettings.RemoveBasicAuthFile();
             }
         }
 
@@ -77,7 +77,7 @@ namespace TimestampSupport.Tests
             var basicAuthFile = Path.Combine(Installation.ProgramDataDir, "TimestampBasicAuth.txt");
             var settings = TimestampServerSettings.LoadConfigForBasic(_host.ConfigPath);
             var before = File.ReadAllText(_host.ConfigPath);
-            TimestampServerSettings.RemoveBasicAuthFilePath();
+            TimestampServerSettings.RemoveBasicAuthFile();
             Directory.CreateDirectory(basicAuthFile);
             try
             {

@@ -202,7 +202,7 @@ namespace TimestampSupport.Design
 					// 値が同じであり、case記録のbasicAuth.fileが未設定であれば処理を更新する必要がない
 					if (CommonUtil.DiffVersions(Installation.ProductVersion, "6.0.6") >= 0)
 					{
-						TimestampServerSettings.RemoveBasicAuthFilePath();
+						TimestampServerSettings.RemoveBasicAuthFile();
 					}
 					return App.ExitCode.OK;
 				}
@@ -1540,7 +1540,7 @@ namespace TimestampSupport.Design
 				// 値が同じであり、case記録のbasicAuth.fileが未設定であれば処理を更新する必要がない
 				if (CommonUtil.DiffVersions(Installation.ProductVersion, "6.0.6") >= 0)
 				{
-					TimestampServerSettings.RemoveBasicAuthFilePath();
+					TimestampServerSettings.RemoveBasicAuthFile();
 				}
 				connectionSettingsResult = ConnectionSettingsResult.Unchanged;
 				return App.ExitCode.OK;

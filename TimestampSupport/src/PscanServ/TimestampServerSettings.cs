@@ -439,7 +439,7 @@ namespace TimestampSupport.PscanServ
 
                 if (isBasicAuthCompatibleFormat)
                 {
-                    RemoveBasicAuthFilePath();
+                    RemoveBasicAuthFile();
                 }
             }
             catch (Exception ex)
@@ -457,7 +457,7 @@ namespace TimestampSupport.PscanServ
         /// Errors are swallowed on purpose; a leftover file does no harm once the XML no longer
         /// refers to it.
         /// </summary>
-        public static void RemoveBasicAuthFilePath()
+        public static void RemoveBasicAuthFile()
         {
             try
             {
