@@ -18,19 +18,15 @@ namespace TimestampSupport
             private static X509Certificate2 LoadCertificate(byte[] certificateBytes) =>
                 new X509Certificate2(certificateBytes);
 
-            /// <summary>
-            /// The name string matches PatchIds.VelbebexRootCA2023, so results for this certificate
-            /// are reported under that id.
-            /// </summary>
             public static readonly CertificateRequirement RootCA2023 =
                 new CertificateRequirement(
-                    "VelbebexRootCA2023",
+                    PatchIds.VelbebexRootCA2023,
                     StoreName.Root,
                     LoadCertificate(Properties.Resources.docrsarootca2023));
 
             public static readonly CertificateRequirement RootCA3 =
                 new CertificateRequirement(
-                    "VelbebexRootCA3",
+                    PatchIds.VelbebexRootCA3,
                     StoreName.Root,
                     LoadCertificate(Properties.Resources.SCRoot3ca));
 
@@ -40,13 +36,13 @@ namespace TimestampSupport
             /// </summary>
             public static readonly CertificateRequirement IntermediateCA2024 =
                 new CertificateRequirement(
-                    "VelbebexCA2024",
+                    PatchIds.VelbebexCA2024,
                     StoreName.CertificateAuthority,
                     LoadCertificate(Properties.Resources.aatltsrsaca2024));
 
             public static readonly CertificateRequirement IntermediateCA3 =
                 new CertificateRequirement(
-                    "VelbebexCA3",
+                    PatchIds.VelbebexCA3,
                     StoreName.CertificateAuthority,
                     LoadCertificate(Properties.Resources.ca3der));
 

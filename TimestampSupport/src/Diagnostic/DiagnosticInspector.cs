@@ -109,8 +109,8 @@ namespace TimestampSupport.Diagnostic
                 result.PscanServExecuted = false;
                 // Both config-derived entries are marked as failed here because the two
                 // inspections that would normally set them are skipped by the early return.
-                SetPatchState("TimeStampServer", "判定失敗", PatchState.Info);
-                SetPatchState("VelbebexBasicAuth", "判定失敗", PatchState.Info);
+                SetPatchState(PatchIds.TimeStampServer, "判定失敗", PatchState.Info);
+                SetPatchState(PatchIds.VelbebexBasicAuth, "判定失敗", PatchState.Info);
                 // The patch list must still be built on this path; module and certificate results
                 // gathered above stay in it.
                 result.Patches = CreatePatchInformation();
@@ -431,14 +431,14 @@ namespace TimestampSupport.Diagnostic
 
                 if (tsaSettings == null)
                 {
-                    SetPatchState("TimeStampServer", "(未設定)", PatchState.Info);
+                    SetPatchState(PatchIds.TimeStampServer, "(未設定)", PatchState.Info);
                     return;
                 }
 
                 // A missing tsa control is treated as an empty string, so the entry shows "(未設定)"
                 // and neither usage flag is set.
                 string tsa = tsaSettings.SelectSingleNode("./control[@id='tsa']")?.Value ?? string.Empty;
-                SetPatchState("TimeStampServer", string.IsNullOrEmpty(tsa) ? "(未設定)" : tsa, PatchState.Info);
+                SetPatchState(PatchIds.TimeStampServer, string.IsNullOrEmpty(tsa) ? "(未設定)" : tsa, PatchState.Info);
 
 
                 status.UseVelbebexTS = tsa.StartsWith("アマノ");        // アマノである。
@@ -458,7 +458,7 @@ namespace TimestampSupport.Diagnostic
             catch (Exception ex)
             {
                 Logger.Warn("タイムスタンプサービスの利用判定に失敗しました。", ex);
-                SetPatchState("TimeStampServer", "判定失敗", PatchState.Info);
+                SetPatchState(PatchIds.TimeStampServer, "判定失敗", PatchState.Info);
             }
         }
 
@@ -480,7 +480,7 @@ namespace TimestampSupport.Diagnostic
 
                 if (tsaSettings == null)
                 {
-                    SetPatchState("VelbebexBasicAuth", "(タイムスタンプ未設定)", PatchState.Info);
+                    SetPatchState(PatchIds.VelbebexBasicAuth, "(タイムスタンプ未設定)", PatchState.Info);
                     status.ConnectionConfigured = false;
                     return;
                 }
@@ -517,13 +517,13 @@ namespace TimestampSupport.Diagnostic
 
                 // An empty value with Patched or Unpatched state means only present or absent is
                 // shown, never the credentials.
-                SetPatchState("VelbebexBasicAuth", "", isBasicAuthOld ? PatchState.Patched : PatchState.Unpatched);
+                SetPatchState(PatchIds.VelbebexBasicAuth, "", isBasicAuthOld ? PatchState.Patched : PatchState.Unpatched);
                 status.ConnectionConfigured = isBasicAuthOld;
             }
             catch (Exception ex)
             {
                 Logger.Warn("ベーシック認証の設定判定に失敗しました。", ex);
-                SetPatchState("VelbebexBasicAuth", "判定失敗", PatchState.Info);
+                SetPatchState(PatchIds.VelbebexBasicAuth, "判定失敗", PatchState.Info);
                 status.ConnectionConfigured = false;
             }
         }

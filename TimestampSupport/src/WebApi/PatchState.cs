@@ -3,8 +3,8 @@ using System.Runtime.Serialization;
 namespace TimestampSupport.WebApi
 {
     /// <summary>
-    /// Ids used when reporting each item's state; certificate ids must stay equal to the names in
-    /// Policy.VelbebexCertificates.
+    /// Ids used when reporting each item's state; Policy.VelbebexCertificates names each
+    /// certificate by its id.
     /// </summary>
     static class PatchIds
     {
