@@ -254,7 +254,7 @@ namespace TimestampSupport.Design
 		private Label lblDescription;
 		private Label lblDescription2;
 		private PictureBox picAction;
-		private PictureBox pictureBox1;
+		private PictureBox picTitle;
 		private StatusStrip statusStrip;
 		private ToolStripStatusLabel lblStatusSpacer;
 		private ToolStripStatusLabel lblStatus;
@@ -696,12 +696,12 @@ namespace TimestampSupport.Design
 			this.lblDescription = new System.Windows.Forms.Label();
 			this.lblDescription2 = new System.Windows.Forms.Label();
 			this.picAction = new System.Windows.Forms.PictureBox();
-			this.pictureBox1 = new System.Windows.Forms.PictureBox();
+			this.picTitle = new System.Windows.Forms.PictureBox();
 			this.statusStrip = new System.Windows.Forms.StatusStrip();
 			this.lblStatusSpacer = new System.Windows.Forms.ToolStripStatusLabel();
 			this.lblStatus = new System.Windows.Forms.ToolStripStatusLabel();
 			((System.ComponentModel.ISupportInitialize)(this.picAction)).BeginInit();
-			((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.picTitle)).BeginInit();
 			this.statusStrip.SuspendLayout();
 			this.SuspendLayout();
 			// 
@@ -790,16 +790,16 @@ namespace TimestampSupport.Design
 			this.picAction.MouseEnter += new System.EventHandler(this.Action_MouseEnter);
 			this.picAction.MouseLeave += new System.EventHandler(this.Action_MouseLeave);
 			// 
-			// pictureBox1
+			// picTitle
 			// 
-			this.pictureBox1.Image = ((System.Drawing.Image)(resources.GetObject("pictureBox1.Image")));
-			this.pictureBox1.Location = new System.Drawing.Point(56, 25);
-			this.pictureBox1.Margin = new System.Windows.Forms.Padding(4);
-			this.pictureBox1.Name = "pictureBox1";
-			this.pictureBox1.Size = new System.Drawing.Size(61, 44);
-			this.pictureBox1.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
-			this.pictureBox1.TabIndex = 8;
-			this.pictureBox1.TabStop = false;
+			this.picTitle.Image = ((System.Drawing.Image)(resources.GetObject("picTitle.Image")));
+			this.picTitle.Location = new System.Drawing.Point(56, 25);
+			this.picTitle.Margin = new System.Windows.Forms.Padding(4);
+			this.picTitle.Name = "picTitle";
+			this.picTitle.Size = new System.Drawing.Size(61, 44);
+			this.picTitle.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
+			this.picTitle.TabIndex = 8;
+			this.picTitle.TabStop = false;
 			// 
 			// statusStrip
 			// 
@@ -831,7 +831,7 @@ namespace TimestampSupport.Design
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.ClientSize = new System.Drawing.Size(963, 640);
 			this.Controls.Add(this.statusStrip);
-			this.Controls.Add(this.pictureBox1);
+			this.Controls.Add(this.picTitle);
 			this.Controls.Add(this.picAction);
 			this.Controls.Add(this.lblDescription2);
 			this.Controls.Add(this.lblDescription);
@@ -847,7 +847,7 @@ namespace TimestampSupport.Design
 			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
 			this.Load += new System.EventHandler(this.MainForm_Load);
 			((System.ComponentModel.ISupportInitialize)(this.picAction)).EndInit();
-			((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.picTitle)).EndInit();
 			this.statusStrip.ResumeLayout(false);
 			this.statusStrip.PerformLayout();
 			this.ResumeLayout(false);
