@@ -355,7 +355,7 @@ namespace TimestampSupport.Diagnostic
             }
 
 
-            // ローカルコンピューターにインストールされた証明書。个人
+            // ローカルコンピューターにインストールされた証明書。個人
             try
             {
                 // 証明書ストアを開く。
@@ -376,7 +376,7 @@ namespace TimestampSupport.Diagnostic
                     store.Close();
                 }
 
-                // ログインユーザにインストールされた証明書。个人
+                // ログインユーザにインストールされた証明書。個人
                 using (X509StoreManager cmStore = new X509StoreManager(StoreName.My, StoreLocation.CurrentUser))
                 {
                     X509Store store = cmStore.GetStore();
